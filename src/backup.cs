@@ -44,16 +44,16 @@ namespace msnSearcher
             string[] allfile = awa(listView1.SelectedItems[0].Text);
                 par.Value = 15;
                 //emotions, winks and profile pics
-                string picap="C:\\Documents and Settings\\" + Environment.UserName.ToString() + "\\Local Settings\\Application Data\\Microsoft\\Messenger\\"+email+"\\ObjectStore\\CustomEmoticons";
-                string profpa="C:\\Documents and Settings\\" + Environment.UserName.ToString() + "\\Local Settings\\Application Data\\Microsoft\\Messenger\\" + email + "\\ObjectStore\\UserTile";
-                string wipa="C:\\Documents and Settings\\" + Environment.UserName.ToString() + "\\Local Settings\\Application Data\\Microsoft\\Messenger\\" + email + "\\ObjectStore\\Winks3";
-                string workp = "C:\\Documents and Settings\\" + Environment.UserName.ToString() + "\\Local Settings\\Application Data\\Microsoft\\Messenger\\" + email + "\\SharingMetadata\\Working\\";
+                string picap=Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + "\\Microsoft\\Messenger\\"+email+"\\ObjectStore\\CustomEmoticons";
+                string profpa=Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + "\\Microsoft\\Messenger\\" + email + "\\ObjectStore\\UserTile";
+                string wipa=Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + "\\Microsoft\\Messenger\\" + email + "\\ObjectStore\\Winks3";
+                string workp = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + "\\Microsoft\\Messenger\\" + email + "\\SharingMetadata\\Working\\";
                 DirectoryInfo m = new DirectoryInfo(workp);
                 DirectoryInfo[] mo = m.GetDirectories();
                 // Only the first subfolder under Working is archived, and an empty Working folder
                 // makes this index throw.
                 string x=mo[0].Name;
-                string wopa = "C:\\Documents and Settings\\" + Environment.UserName.ToString() + "\\Local Settings\\Application Data\\Microsoft\\Messenger\\" + email + "\\SharingMetadata\\Working\\" + x;
+                string wopa = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + "\\Microsoft\\Messenger\\" + email + "\\SharingMetadata\\Working\\" + x;
                 
                                 DirectoryInfo b = new DirectoryInfo(wopa);
                 FileInfo[] Files4 = b.GetFiles();
@@ -75,26 +75,26 @@ namespace msnSearcher
           {
                    foreach (FileInfo fi in Files)
           {
-              test.Items.Add(email+"\\ObjectStore\\CustomEmoticons\\"+fi.ToString());
+              test.Items.Add(email+"\\ObjectStore\\CustomEmoticons\\"+fi.Name);
           }}
           if(cbpr.Checked)
           {
                               foreach (FileInfo fi in Files2)
           {
-              test.Items.Add(email + "\\ObjectStore\\UserTile\\" + fi.ToString());
+              test.Items.Add(email + "\\ObjectStore\\UserTile\\" + fi.Name);
           }}
           if(cbwin.Checked)
           {
                               foreach (FileInfo fi in FilesW3)
           {
-              test.Items.Add(email + "\\ObjectStore\\Winks3\\" + fi.ToString());
+              test.Items.Add(email + "\\ObjectStore\\Winks3\\" + fi.Name);
           }}
 
                   foreach (FileInfo fi in Files4)
           {
                  // Each name starts with the account folder, so it only resolves relative to the
                  // Messenger root that zip2 switches to.
-                 test.Items.Add(email+"\\SharingMetadata\\Working\\" + x +"\\"+fi);
+                 test.Items.Add(email+"\\SharingMetadata\\Working\\" + x +"\\"+fi.Name);
           }
 
 
@@ -104,7 +104,7 @@ namespace msnSearcher
                       filenames[i] = test.Items[i].Text;
                   }
 
-                  Directory.SetCurrentDirectory("C:\\Documents and Settings\\" + Environment.UserName.ToString() + "\\Local Settings\\Application Data\\Microsoft\\Messenger\\" + email + "\\");
+                  Directory.SetCurrentDirectory(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + "\\Microsoft\\Messenger\\" + email + "\\");
 
                   zip2("new.zip", filenames,email);
         }
@@ -114,7 +114,7 @@ namespace msnSearcher
         /// </summary>
         private string[] awa(string email)
         {
-            string strfile = "C:\\Documents and Settings\\" + Environment.UserName.ToString() + "\\Local Settings\\Application Data\\Microsoft\\Messenger\\"+email+"\\SharingMetadata\\Working";
+            string strfile = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + "\\Microsoft\\Messenger\\"+email+"\\SharingMetadata\\Working";
          
             foreach (string d in Directory.GetDirectories(strfile))
             {
@@ -139,7 +139,7 @@ namespace msnSearcher
          {
              // The relative entry names and "new.zip" both depend on this directory. The archive
              // is written here first and moved afterwards.
-             Directory.SetCurrentDirectory("C:\\Documents and Settings\\" + Environment.UserName.ToString() + "\\Local Settings\\Application Data\\Microsoft\\Messenger\\");
+             Directory.SetCurrentDirectory(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + "\\Microsoft\\Messenger\\");
              par.Value = 30;
              ZipOutputStream X = new ZipOutputStream(new FileOutputStream(zname));
              FileInputStream _in = null;
@@ -180,15 +180,15 @@ namespace msnSearcher
 private void backup_Load(object sender, EventArgs e)
 {
     MessageBox.Show("لتجنب اي خطا ارجو عدم استخدام اي ايميل مفتوح حاليا \n to avoid any proplems please sign out \n from the email u well back up now ", "", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
-    string path = "C:\\Documents and Settings\\" + Environment.UserName.ToString() + "\\Local Settings\\Application Data\\Microsoft\\Messenger"; 
+    string path = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + "\\Microsoft\\Messenger"; 
 DirectoryInfo di = new DirectoryInfo(path);
    listView1.Items.Clear();
 
 DirectoryInfo[] subDiInfo = di.GetDirectories();
 foreach (DirectoryInfo s in subDiInfo)
-{  if (s.ToString() != "Brands")
+{  if (s.Name != "Brands")
 {
-listView1.Items.Add(s.ToString());}
+listView1.Items.Add(s.Name);}
 }
 }
 private void button1_Click_1(object sender, EventArgs e)
