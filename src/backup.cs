@@ -47,26 +47,15 @@ namespace msnSearcher
                 string picap=Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + "\\Microsoft\\Messenger\\"+email+"\\ObjectStore\\CustomEmoticons";
                 string profpa=Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + "\\Microsoft\\Messenger\\" + email + "\\ObjectStore\\UserTile";
                 string wipa=Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + "\\Microsoft\\Messenger\\" + email + "\\ObjectStore\\Winks3";
-                string workp = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + "\\Microsoft\\Messenger\\" + email + "\\SharingMetadata\\Working\\";
-                DirectoryInfo m = new DirectoryInfo(workp);
-                DirectoryInfo[] mo = m.GetDirectories();
-                // Only the first subfolder under Working is archived, and an empty Working folder
-                // makes this index throw.
-                string x=mo[0].Name;
-                string wopa = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + "\\Microsoft\\Messenger\\" + email + "\\SharingMetadata\\Working\\" + x;
-                
-                                DirectoryInfo b = new DirectoryInfo(wopa);
-                FileInfo[] Files4 = b.GetFiles();
-
                                 DirectoryInfo di = new DirectoryInfo(picap);
-          FileInfo[] Files = di.GetFiles();
+          FileInfo[] Files = di.Exists ? di.GetFiles() : new FileInfo[0];
 
 
                                                    DirectoryInfo di2 = new DirectoryInfo(profpa);
-          FileInfo[] Files2 = di2.GetFiles();
+          FileInfo[] Files2 = di2.Exists ? di2.GetFiles() : new FileInfo[0];
 
                                                    DirectoryInfo di3 = new DirectoryInfo(wipa);
-          FileInfo[] FilesW3 = di3.GetFiles();
+          FileInfo[] FilesW3 = di3.Exists ? di3.GetFiles() : new FileInfo[0];
           // The list is cleared on every run because its rows become the zip entry names. Entries
           // are added in this order: emoticons, user tiles, winks, then the sharing metadata,
           // which is always included.
@@ -90,11 +79,11 @@ namespace msnSearcher
               test.Items.Add(email + "\\ObjectStore\\Winks3\\" + fi.Name);
           }}
 
-                  foreach (FileInfo fi in Files4)
+                  foreach (string fi in allfile)
           {
                  // Each name starts with the account folder, so it only resolves relative to the
                  // Messenger root that zip2 switches to.
-                 test.Items.Add(email+"\\SharingMetadata\\Working\\" + x +"\\"+fi.Name);
+                 test.Items.Add(email+"\\SharingMetadata\\Working\\" + fi);
           }
 
 
@@ -109,13 +98,13 @@ namespace msnSearcher
                   zip2("new.zip", filenames,email);
         }
         /// <summary>
-        /// Adds "subfolder\file" for every file in every Working subfolder to the hidden database
-        /// list. That list is never cleared, so rows pile up across calls.
+        /// Lists "subfolder\file" for every file in every Working subfolder in the hidden database
+        /// list, which is cleared first, and returns those names.
         /// </summary>
         private string[] awa(string email)
         {
             string strfile = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + "\\Microsoft\\Messenger\\"+email+"\\SharingMetadata\\Working";
-         
+            database.Items.Clear();
             foreach (string d in Directory.GetDirectories(strfile))
             {
                 DirectoryInfo direInfo = new DirectoryInfo(d);
@@ -143,6 +132,9 @@ namespace msnSearcher
              par.Value = 30;
              ZipOutputStream X = new ZipOutputStream(new FileOutputStream(zname));
              FileInputStream _in = null;
+             // The streams are closed in finally, so a file that can't be read leaves no open handle.
+             try
+             {
              foreach (string _file in sourceFile)
              {
                  ZipEntry _entry = new ZipEntry(_file);
@@ -161,7 +153,13 @@ namespace msnSearcher
              }
              par.Value = 75;
              X.closeEntry();
-             X.close();
+             }
+             finally
+             {
+                 if (_in != null)
+                     _in.close();
+                 X.close();
+             }
 
              par.Value = 85;
              string p = System.IO.Directory.GetCurrentDirectory();

@@ -138,6 +138,19 @@ namespace msnSearcher.Tests
         }
 
         [Test]
+        public void BackupSkipsAMissingPartFolderAndTakesEveryWorkingSubfolderOnce()
+        {
+            string account = Path.Combine(root, "Microsoft/Messenger", Account);
+            Directory.Delete(Path.Combine(account, "ObjectStore/Winks3"), true);
+            Directory.CreateDirectory(Path.Combine(account, "SharingMetadata/Working/5e6f"));
+            File.WriteAllText(Path.Combine(account, "SharingMetadata/Working/5e6f/more.dat"), Account + "\\SharingMetadata\\Working\\5e6f\\more.dat");
+            BackUp();
+            closed.Clear();
+            CollectionAssert.AreEquivalent(Parts.Where(p => !p.Contains("Winks3")).Concat(new[] { "SharingMetadata\\Working\\5e6f\\more.dat" })
+                .Select(p => Account + "\\" + p), BackUp().Keys);
+        }
+
+        [Test]
         public void BackUpEveryThingTicksAndClearsTheThreeParts()
         {
             CheckBox all = Find<CheckBox>("checkBox4");
