@@ -41,7 +41,7 @@ namespace msnSearcher
 
         private void startziping(string email)
         {
-            string[] allfile = awa(listView1.SelectedItems[0].Text);
+            string[] allfile = listWorkingFiles(listView1.SelectedItems[0].Text);
                 par.Value = 15;
                 //emotions, winks and profile pics
                 string picap=Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + "\\Microsoft\\Messenger\\"+email+"\\ObjectStore\\CustomEmoticons";
@@ -82,7 +82,7 @@ namespace msnSearcher
                   foreach (string fi in allfile)
           {
                  // Each name starts with the account folder, so it only resolves relative to the
-                 // Messenger root that zip2 switches to.
+                 // Messenger root that zipFiles switches to.
                  test.Items.Add(email+"\\SharingMetadata\\Working\\" + fi);
           }
 
@@ -95,13 +95,13 @@ namespace msnSearcher
 
                   Directory.SetCurrentDirectory(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + "\\Microsoft\\Messenger\\" + email + "\\");
 
-                  zip2("new.zip", filenames,email);
+                  zipFiles("new.zip", filenames,email);
         }
         /// <summary>
         /// Lists "subfolder\file" for every file in every Working subfolder in the hidden database
         /// list, which is cleared first, and returns those names.
         /// </summary>
-        private string[] awa(string email)
+        private string[] listWorkingFiles(string email)
         {
             string strfile = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + "\\Microsoft\\Messenger\\"+email+"\\SharingMetadata\\Working";
             database.Items.Clear();
@@ -124,7 +124,7 @@ namespace msnSearcher
             }
             return names2;
         }
-        private void zip2(string zname, string[] sourceFile, string email)
+        private void zipFiles(string zname, string[] sourceFile, string email)
          {
              // The relative entry names and "new.zip" both depend on this directory. The archive
              // is written here first and moved afterwards.
@@ -217,7 +217,7 @@ private void button2_Click(object sender, EventArgs e)
     try
     {
         // With no selection, SelectedItems[0] throws, and the catch reports it.
-        awa(listView1.SelectedItems[0].Text);
+        listWorkingFiles(listView1.SelectedItems[0].Text);
     }
     catch
     {
