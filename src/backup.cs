@@ -130,7 +130,7 @@ namespace msnSearcher
              // is written here first and moved afterwards.
              Directory.SetCurrentDirectory(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + "\\Microsoft\\Messenger\\");
              par.Value = 30;
-             ZipOutputStream X = new ZipOutputStream(new FileOutputStream(zname));
+             ZipOutputStream zipStream = new ZipOutputStream(new FileOutputStream(zname));
              FileInputStream _in = null;
              // The streams are closed in finally, so a file that can't be read leaves no open handle.
              try
@@ -139,7 +139,7 @@ namespace msnSearcher
              {
                  ZipEntry _entry = new ZipEntry(_file);
                  _entry.setMethod(ZipEntry.DEFLATED);
-                 X.putNextEntry(_entry);
+                 zipStream.putNextEntry(_entry);
                  _in = new FileInputStream(_file);
                  // J# streams use signed byte arrays. read returns -1 at end of file, so the loop
                  // stops on any value that is not positive.
@@ -147,18 +147,18 @@ namespace msnSearcher
                  int _len;
                  while ((_len = _in.read(_byt, 0, _byt.Length)) > 0)
                  {
-                     X.write(_byt, 0, _len);
+                     zipStream.write(_byt, 0, _len);
                  }
                  _in.close();
              }
              par.Value = 75;
-             X.closeEntry();
+             zipStream.closeEntry();
              }
              finally
              {
                  if (_in != null)
                      _in.close();
-                 X.close();
+                 zipStream.close();
              }
 
              par.Value = 85;
