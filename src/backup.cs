@@ -162,7 +162,6 @@ namespace msnSearcher
              }
 
              par.Value = 85;
-             string p = System.IO.Directory.GetCurrentDirectory();
 
              // File.Move throws if the target exists, so an existing file the user chose to
              // overwrite is deleted first.
